@@ -7,6 +7,10 @@ namespace PMWebUpdate.My {
     internal partial class MyApplication : global::Microsoft.VisualBasic.ApplicationServices.WindowsFormsApplicationBase {
     }
     
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "11.0.0.0")]
+    internal partial class MyComputer : global::Microsoft.VisualBasic.Devices.Computer {
+    }
+    
     [global::Microsoft.VisualBasic.CompilerServices.StandardModule()]
     [global::Microsoft.VisualBasic.HideModuleName()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "11.0.0.0")]

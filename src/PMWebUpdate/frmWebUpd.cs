@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace PMWebUpdate
+{
+	public class frmWebUpd : Form
+	{
+	}
+}
