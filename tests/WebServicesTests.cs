@@ -38,6 +38,7 @@ namespace PMWebUpdate.Tests
 		public void fktWebQuery_returns_the_answer_less_its_last_character()
 		{
 			Assert.Equal("SELECT 1", Through(iServicePort).fktWebQuery("SELECT 1"));
+			Assert.Equal("a&b=c + 5% Müller", Through(iServicePort).fktWebQuery("a&b=c + 5% Müller"));
 		}
 
 		[Fact]

@@ -38,7 +38,7 @@ namespace PMWebUpdate
 			int iTimeOut = -1;
 			
 			strURL = "http://query.example/scripts/queryService.php";
-			strPostString = "qry=" + strQueryString;
+			strPostString = "qry=" + WebUtility.UrlEncode(strQueryString);
 			
 			ASCIIEncoding objEncoding = new ASCIIEncoding();
 			byte[] PostDataBytes = objEncoding.GetBytes(strPostString);
@@ -88,13 +88,13 @@ namespace PMWebUpdate
 					    case (int) System.Net.HttpStatusCode.Found:
 						    {
 							    //The new location is specified by the Location headers
-							    result = "ERROR: Unable to read response content. URL has moved. StatusCode={0}.";
+							    result = string.Format("ERROR: Unable to read response content. URL has moved. StatusCode={0}.", iStatusCode);
 						    }
 
 						    break;
 					    case (int) System.Net.HttpStatusCode.NotFound:
 						    {
-							    result = "ERROR: Unable to read response content. URL not found. StatusCode={0}.";
+							    result = string.Format("ERROR: Unable to read response content. URL not found. StatusCode={0}.", iStatusCode);
 						    }
 
 						    break;
@@ -102,7 +102,7 @@ namespace PMWebUpdate
 						default:
 						    {
 							    //no other errors can really be handled from the retProcess perspective...unknown error
-							    result = "ERROR: Unable to read response content. StatusCode={0}.";
+							    result = string.Format("ERROR: Unable to read response content. StatusCode={0}.", iStatusCode);
 						    }
 						    break;
 					}
@@ -204,13 +204,13 @@ namespace PMWebUpdate
 					    case (int) System.Net.HttpStatusCode.Found:
 						    {
 							    //The new location is specified by the Location headers
-							    result = "ERROR: Unable to read response content. URL has moved. StatusCode={0}.";
+							    result = string.Format("ERROR: Unable to read response content. URL has moved. StatusCode={0}.", iStatusCode);
 						    }
 
 						    break;
 					    case (int) System.Net.HttpStatusCode.NotFound:
 						    {
-							    result = "ERROR: Unable to read response content. URL not found. StatusCode={0}.";
+							    result = string.Format("ERROR: Unable to read response content. URL not found. StatusCode={0}.", iStatusCode);
 						    }
 
 						    break;
@@ -218,7 +218,7 @@ namespace PMWebUpdate
 						default:
 						    {
 							    //no other errors can really be handled from the retProcess perspective...unknown error
-							    result = "ERROR: Unable to read response content. StatusCode={0}.";
+							    result = string.Format("ERROR: Unable to read response content. StatusCode={0}.", iStatusCode);
 						    }
 						    break;
 					}
