@@ -26,8 +26,6 @@ namespace PMWebUpdate
 
 		public string fktWebQuery(string strQueryString)
 		{
-			string functionReturnValue = null;
-
 			string result = "";
 			HttpWebRequest objRequest = null;
 			HttpWebResponse objResponse = null;
@@ -111,14 +109,13 @@ namespace PMWebUpdate
 				{ // This stuff will only get thrown once Response closed or released...whatever might be the case..
 					//and there's nothing we can do with it because iStatusCode is not set..
 					ProjectData.SetProjectError(ex);
-					WebException hError = ex;
-					result = "ERROR: Unable to execute URL (1).\r" + hError.Message;
+					result = "ERROR: Unable to execute URL (1).\r" + ex.Message;
 
 					ProjectData.ClearProjectError();
 				}
 				finally
 				{
-					if (! (objResponse == null))
+					if (objResponse != null)
 					{
 						objResponse.Close();
 					}
@@ -129,7 +126,6 @@ namespace PMWebUpdate
 				//catch the first web-Request error  when the object is initialized....this is the error
 				//that occurs when the request cannot be sent to the server.
 				ProjectData.SetProjectError(ex);
-				Exception uError = ex;
 				result = "ERROR: Unable to execute URL (2).";
 
 
@@ -141,14 +137,11 @@ namespace PMWebUpdate
 
 
 
-			functionReturnValue = result;
-			return functionReturnValue;
+			return result;
 		}
 
 		public string fktWebPost(string strPostString, string strURL)
 		{
-			string functionReturnValue = null;
-
 			string result = "";
 			HttpWebRequest objRequest = null;
 			HttpWebResponse objResponse = null;
@@ -227,14 +220,13 @@ namespace PMWebUpdate
 				{ // This stuff will only get thrown once Response closed or released...whatever might be the case..
 					//and there's nothing we can do with it because iStatusCode is not set..
 					ProjectData.SetProjectError(ex);
-					WebException hError = ex;
 					result = "ERROR: Unable to execute URL.";
 
 					ProjectData.ClearProjectError();
 				}
 				finally
 				{
-					if (! (objResponse == null))
+					if (objResponse != null)
 					{
 						objResponse.Close();
 					}
@@ -245,7 +237,6 @@ namespace PMWebUpdate
 				//catch the first web-Request error  when the object is initialized....this is the error
 				//that occurs when the request cannot be sent to the server.
 				ProjectData.SetProjectError(ex);
-				Exception uError = ex;
 				result = "ERROR: Unable to execute URL.";
 
 				ProjectData.ClearProjectError();
@@ -254,8 +245,7 @@ namespace PMWebUpdate
 
 
 
-			functionReturnValue = result;
-			return functionReturnValue;
+			return result;
 		}
 		[Guid("6d53a229-b4ea-4a8e-8399-ab5db7ec3e59"), ComVisible(true)]
 		public interface _WebServices
