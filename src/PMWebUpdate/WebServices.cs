@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Text;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace PMWebUpdate
@@ -108,10 +107,7 @@ namespace PMWebUpdate
 				catch (WebException ex)
 				{ // This stuff will only get thrown once Response closed or released...whatever might be the case..
 					//and there's nothing we can do with it because iStatusCode is not set..
-					ProjectData.SetProjectError(ex);
 					result = "ERROR: Unable to execute URL (1).\r" + ex.Message;
-
-					ProjectData.ClearProjectError();
 				}
 				finally
 				{
@@ -121,16 +117,11 @@ namespace PMWebUpdate
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{ //This is here to
 				//catch the first web-Request error  when the object is initialized....this is the error
 				//that occurs when the request cannot be sent to the server.
-				ProjectData.SetProjectError(ex);
 				result = "ERROR: Unable to execute URL (2).";
-
-
-
-				ProjectData.ClearProjectError();
 			}
 
 
@@ -216,13 +207,10 @@ namespace PMWebUpdate
 						    break;
 					}
 				}
-				catch (WebException ex)
+				catch (WebException)
 				{ // This stuff will only get thrown once Response closed or released...whatever might be the case..
 					//and there's nothing we can do with it because iStatusCode is not set..
-					ProjectData.SetProjectError(ex);
 					result = "ERROR: Unable to execute URL.";
-
-					ProjectData.ClearProjectError();
 				}
 				finally
 				{
@@ -232,14 +220,11 @@ namespace PMWebUpdate
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{ //This is here to
 				//catch the first web-Request error  when the object is initialized....this is the error
 				//that occurs when the request cannot be sent to the server.
-				ProjectData.SetProjectError(ex);
 				result = "ERROR: Unable to execute URL.";
-
-				ProjectData.ClearProjectError();
 			}
 
 

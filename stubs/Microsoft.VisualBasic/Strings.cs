@@ -25,23 +25,3 @@ namespace Microsoft.VisualBasic
 		}
 	}
 }
-
-namespace Microsoft.VisualBasic.CompilerServices
-{
-	public sealed class ProjectData
-	{
-		// The error that Visual Basic's Err object would show, one for each thread.
-		[ThreadStatic]
-		private static Exception m_ProjectError;
-
-		public static void SetProjectError(Exception ex)
-		{
-			m_ProjectError = ex;
-		}
-
-		public static void ClearProjectError()
-		{
-			m_ProjectError = null;
-		}
-	}
-}
