@@ -8,7 +8,7 @@ namespace PMWebUpdate
 {
 	
 	
-	[Guid("b47a769d-d1e5-41ab-8dda-c5fb4d664fa5"), ClassInterface(ClassInterfaceType.None), ComClass(WebServices.ClassId, WebServices.InterfaceId, WebServices.EventsId)]
+	[Guid(WebServices.ClassId), ClassInterface(ClassInterfaceType.None), ComClass(WebServices.ClassId, WebServices.InterfaceId, WebServices.EventsId)]
 	public class WebServices : WebServices._WebServices
 	{
 		
@@ -32,7 +32,7 @@ namespace PMWebUpdate
 			string strURL;
 			string strPostString;
 			bool fAllowAutoRedirect = true;
-			int iTimeOut = -1;
+			int iTimeOut = System.Threading.Timeout.Infinite;
 			
 			strURL = "http://query.example/scripts/queryService.php";
 			strPostString = "qry=" + WebUtility.UrlEncode(strQueryString);
@@ -138,7 +138,7 @@ namespace PMWebUpdate
 			HttpWebResponse objResponse = null;
 			int iStatusCode;
 			bool fAllowAutoRedirect = true;
-			int iTimeOut = -1;
+			int iTimeOut = System.Threading.Timeout.Infinite;
 
 			ASCIIEncoding objEncoding = new ASCIIEncoding();
 			byte[] PostDataBytes = objEncoding.GetBytes(strPostString);
@@ -232,7 +232,7 @@ namespace PMWebUpdate
 
 			return result;
 		}
-		[Guid("6d53a229-b4ea-4a8e-8399-ab5db7ec3e59"), ComVisible(true)]
+		[Guid(WebServices.InterfaceId), ComVisible(true)]
 		public interface _WebServices
 		{
 
